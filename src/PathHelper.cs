@@ -392,7 +392,7 @@ namespace CommonAPI
 
 
                 string CustomDir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Assembly.GetExecutingAssembly().Location)),
-                    "config", "jobs",jobId);
+                    "Config", "Jobs",jobId);
                 if (!Directory.Exists(CustomDir))
                 {
                     Directory.CreateDirectory(CustomDir);
@@ -610,7 +610,7 @@ namespace CommonAPI
             {
                 // The base is AppDomain.BaseDirectory rather than the assembly location. The JSON
                 // path is returned without the long-path prefix, and null on failure.
-                string baseFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config","Jobs", JobId);
+                string baseFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config","Jobs", JobId);
 
                 if (!Directory.Exists(baseFolder))
                 {
