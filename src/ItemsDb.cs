@@ -60,9 +60,9 @@ namespace CommonAPI
             }
         }
         /// <summary>
-        /// Replaces characters that are invalid in file names, and also hyphens, with underscores.
-        /// It then doubles each closing bracket so the name stays inside the [..] quoting. For
-        /// example, "a-b]c" becomes "a_b]]c", which SQLite reads as the table a_b]c.
+        /// Replaces characters that are invalid in file names, and also hyphens and closing
+        /// brackets, with underscores, because SQLite's [..] quoting ends at the first ']'. For
+        /// example, "a-b]c" becomes "a_b_c".
         /// </summary>
         private string SanitizeTableName(string tableName)
         {
@@ -85,7 +85,7 @@ namespace CommonAPI
                 m_objLogger.WriteLog(ex.ToString());
             }
 
-            return tableName.Replace("-", "_").Replace("]", "]]");
+            return tableName.Replace("-", "_").Replace("]", "_");
         }
 
         private void EnsureTableExists(SQLiteConnection connection)
