@@ -28,8 +28,12 @@ namespace CommonAPI
                 m_objLogger = objLogger;
                 string dbPath = PathHelper.GetDatabaseFilePath(domain, SrcUserId, DesUserId, type, folderId);
                 // Removes the long-path prefix that GetDatabaseFilePath may add, so the data
-                // source holds a plain path.
-                if (dbPath.StartsWith(@"\\?\"))
+                // source holds a plain path; \\?\UNC\ turns back into the share's leading \\.
+                if (dbPath.StartsWith(@"\\?\UNC\"))
+                {
+                    dbPath = @"\\" + dbPath.Substring(8);
+                }
+                else if (dbPath.StartsWith(@"\\?\"))
                 {
                     dbPath = dbPath.Substring(4);
                 }

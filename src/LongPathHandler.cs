@@ -1,6 +1,6 @@
 /*
  * Adds the \\?\ prefix, which lets Windows file APIs accept paths beyond the classic 260-character
- * limit.
+ * limit. A network share path \\server\share\... takes the \\?\UNC\server\share\... form instead.
  */
 using System;
 using System.IO;
@@ -10,6 +10,7 @@ namespace CommonAPI
     public class LongPathHandler
     {
         private const string LongPathPrefix = @"\\?\";
+        private const string UncLongPathPrefix = @"\\?\UNC\";
 
 
         /// <summary>
@@ -22,7 +23,7 @@ namespace CommonAPI
             {
                 if (path.Length > 260)
                 {
-                    path = LongPathPrefix + path;
+                    path = AddLongPathPrefix(path);
                 }
             }
             catch (Exception ex) {
@@ -37,7 +38,7 @@ namespace CommonAPI
             {
                 if (path.Length > 260)
                 {
-                    path = LongPathPrefix + path;
+                    path = AddLongPathPrefix(path);
                 }
             }
             catch (Exception ex)
@@ -69,10 +70,17 @@ namespace CommonAPI
             // If too long and doesn't already start with \\?\
             if (fullPath.Length >= 260 && !fullPath.StartsWith(LongPathPrefix))
             {
-                return LongPathPrefix + fullPath;
+                return AddLongPathPrefix(fullPath);
             }
 
             return fullPath;
+        }
+
+        private static string AddLongPathPrefix(string path)
+        {
+            if (path.StartsWith(@"\\") && !path.StartsWith(LongPathPrefix))
+                return UncLongPathPrefix + path.Substring(2);
+            return LongPathPrefix + path;
         }
 
 

@@ -82,6 +82,10 @@ namespace CommonAPI.Tests
             Assert.Equal("a/b", LongPathHandler.EnsureLongPath("a/b"));
             Assert.Equal(@"\\?\" + longPath, LongPathHandler.EnsureLongPath(longPath));
             Assert.Equal("/tmp/a", LongPathHandler.EnsureLongPath("/tmp/a"));
+
+            string sharePath = @"\\server\share\" + new string('a', 300);
+            new LongPathHandler().HandleLongFilePath(ref sharePath);
+            Assert.Equal(@"\\?\UNC\server\share\" + new string('a', 300), sharePath);
         }
     }
 }
