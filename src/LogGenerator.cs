@@ -61,7 +61,7 @@ namespace CommonAPI
                 if (string.IsNullOrEmpty(CurrentFilePath))
                 {
                     //No File Set 
-                    string Key = string.Join(m_FileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
+                    string Key = string.Concat(m_FileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
                     CurrentFilePath = PathHelper.GetLogFilePath(m_JobId, Key);
                 }
 
@@ -75,7 +75,7 @@ namespace CommonAPI
                 if (fInfo.Length > m_MaxFileSize)
                 {
 
-                    String Key = string.Join(m_FileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
+                    String Key = string.Concat(m_FileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
                     CurrentFilePath = PathHelper.GetLogFilePath(m_JobId, Key);
 
                 }
