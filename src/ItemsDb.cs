@@ -96,11 +96,10 @@ namespace CommonAPI
         {
             try
             {
-                string tableName = this._tableName;
                 // IF NOT EXISTS lets every constructor call run this, whether the file is new or
                 // already holds the table.
                 string createTableSql = $@"
-            CREATE TABLE IF NOT EXISTS [{tableName}] (
+            CREATE TABLE IF NOT EXISTS [{_tableName}] (
                 ItemId TEXT PRIMARY KEY
             );";
 
@@ -131,9 +130,8 @@ namespace CommonAPI
                 using (var conn = new SQLiteConnection(_connectionString))
                 {
                     conn.Open();
-                    string tableName = this._tableName;
                     string insertSql = $@"
-                INSERT OR IGNORE INTO [{tableName}] (ItemId)
+                INSERT OR IGNORE INTO [{_tableName}] (ItemId)
                 VALUES (@ItemId);";
                     // INSERT OR IGNORE turns a repeated ID into a no-op, because ItemId is the
                     // primary key, so calling this twice for the same item is harmless.
@@ -170,10 +168,9 @@ namespace CommonAPI
                 using (var conn = new SQLiteConnection(_connectionString))
                 {
                     conn.Open();
-                    string tableName = this._tableName;
                     string selectSql = $@"
         SELECT COUNT(1) 
-        FROM [{tableName}] 
+        FROM [{_tableName}] 
         WHERE ItemId = @ItemId;";
 
                     using (var cmd = new SQLiteCommand(selectSql, conn))
@@ -206,8 +203,7 @@ namespace CommonAPI
                 using (var conn = new SQLiteConnection(_connectionString))
                 {
                     conn.Open();
-                    string tableName = this._tableName;
-                    string countSql = $"SELECT COUNT(*) FROM [{tableName}];";
+                    string countSql = $"SELECT COUNT(*) FROM [{_tableName}];";
 
                     using (var cmd = new SQLiteCommand(countSql, conn))
                     {
