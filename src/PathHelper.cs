@@ -122,7 +122,7 @@ namespace CommonAPI
         /// </summary>
         public static string GetFileProgressFilePath(string jobGUID)
         {
-            String UserProgressFilePath = "";
+            String FileProgressFilePath = "";
             try
             {
 
@@ -135,15 +135,15 @@ namespace CommonAPI
                     Directory.CreateDirectory(CustomDir);
                 }
 
-                UserProgressFilePath = Path.Combine(CustomDir, "fileprogressStatus.xml");
+                FileProgressFilePath = Path.Combine(CustomDir, "fileprogressStatus.xml");
 
-                UserProgressFilePath = LongPathHandler.EnsureLongPath(UserProgressFilePath);
+                FileProgressFilePath = LongPathHandler.EnsureLongPath(FileProgressFilePath);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
             }
-            return UserProgressFilePath;
+            return FileProgressFilePath;
 
         }
         /// <summary>
@@ -386,7 +386,7 @@ namespace CommonAPI
         /// </summary>
         public static string GetSessionsListFilePath(string jobId)
         {
-            String LogFilePath = "";
+            String SessionsListFilePath = "";
             try
             {
 
@@ -398,9 +398,9 @@ namespace CommonAPI
                     Directory.CreateDirectory(CustomDir);
                 }
 
-                LogFilePath = Path.Combine(CustomDir, "sessions.xml");
+                SessionsListFilePath = Path.Combine(CustomDir, "sessions.xml");
 
-                LogFilePath = LongPathHandler.EnsureLongPath(LogFilePath);
+                SessionsListFilePath = LongPathHandler.EnsureLongPath(SessionsListFilePath);
 
             }
             catch (Exception ex)
@@ -408,7 +408,7 @@ namespace CommonAPI
 
             }
 
-            return LogFilePath;
+            return SessionsListFilePath;
 
         }
 
