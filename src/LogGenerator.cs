@@ -18,7 +18,7 @@ namespace CommonAPI
 
 
         private String m_FilePath = "";
-        private String m_FileName = "";
+        private String m_FileNamePrefix = "";
 
         /// <summary>
         /// Empty until the first write; after that it names the file every line goes to, until
@@ -34,7 +34,7 @@ namespace CommonAPI
         {
 
 
-            m_FileName = FileNamePrefix;
+            m_FileNamePrefix = FileNamePrefix;
             // Because the mutex is named, it is shared across processes, and two instances with
             // the same prefix wait on each other.
             m_objMutex = new Mutex(false, "MTXF" + FileNamePrefix);
@@ -61,8 +61,8 @@ namespace CommonAPI
                 if (string.IsNullOrEmpty(CurrentFilePath))
                 {
                     //No File Set 
-                    string Key = string.Concat(m_FileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
-                    CurrentFilePath = PathHelper.GetLogFilePath(m_JobId, Key);
+                    string FileName = string.Concat(m_FileNamePrefix, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
+                    CurrentFilePath = PathHelper.GetLogFilePath(m_JobId, FileName);
                 }
 
                 FileInfo fInfo = new FileInfo(CurrentFilePath);
@@ -75,8 +75,8 @@ namespace CommonAPI
                 if (fInfo.Length > m_MaxFileSize)
                 {
 
-                    String Key = string.Concat(m_FileName, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
-                    CurrentFilePath = PathHelper.GetLogFilePath(m_JobId, Key);
+                    String FileName = string.Concat(m_FileNamePrefix, DateTime.Now.ToString("yyyyMMdd_HHmmss"), ".txt");
+                    CurrentFilePath = PathHelper.GetLogFilePath(m_JobId, FileName);
 
                 }
 
