@@ -79,7 +79,7 @@ namespace CommonAPI
             // The payload starts at offset 32, the combined size of salt and IV, and stops before
             // the trailing 32-byte hash; for an 80-byte token that is bytes 32 to 47. A token
             // under 64 decoded bytes makes these slices throw.
-            byte[] payload = SubArray(fullData, KeySize, fullData.Length - SaltSize - IvSize - KeySize);
+            byte[] payload = SubArray(fullData, SaltSize + IvSize, fullData.Length - SaltSize - IvSize - KeySize);
 
             using var deriveBytes = new Rfc2898DeriveBytes(password, salt, Iterations);
             byte[] key = deriveBytes.GetBytes(KeySize);
