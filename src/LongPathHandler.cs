@@ -21,7 +21,7 @@ namespace CommonAPI
         {
             try
             {
-                if (path.Length > 260)
+                if (path.Length > PathHelper.MaxPath)
                 {
                     path = AddLongPathPrefix(path);
                 }
@@ -36,7 +36,7 @@ namespace CommonAPI
         {
             try
             {
-                if (path.Length > 260)
+                if (path.Length > PathHelper.MaxPath)
                 {
                     path = AddLongPathPrefix(path);
                 }
@@ -68,7 +68,7 @@ namespace CommonAPI
             string fullPath = Path.GetFullPath(path);
 
             // If too long and doesn't already start with \\?\
-            if (fullPath.Length >= 260 && !fullPath.StartsWith(LongPathPrefix))
+            if (fullPath.Length >= PathHelper.MaxPath && !fullPath.StartsWith(LongPathPrefix))
             {
                 return AddLongPathPrefix(fullPath);
             }

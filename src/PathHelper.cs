@@ -22,7 +22,7 @@ namespace CommonAPI
 {
     public static class PathHelper
     {
-        private const int MaxPath = 260;
+        internal const int MaxPath = 260;
         private const string LongPathPrefix = @"\\?\";
 
 
